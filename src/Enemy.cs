@@ -77,9 +77,9 @@ public class Enemy : MonoBehaviour
             autoFire = true;
         }
 
-        // This lengthens the delay so a burst finishes before the next shot. For example, 3 shots
-        // at 0.1 with a shootDelay of 0.5 gives 0.8.
-        if (burst == true && burstDelay * burstAmount < shootDelay)
+        // This lengthens the delay so a burst finishes before the next shot. For example, 5 shots
+        // at 0.15 with a shootDelay of 0.5 gives 1.25.
+        if (burst == true && burstDelay * burstAmount > shootDelay)
         {
             shootDelay = shootDelay + burstDelay * burstAmount;
         }
