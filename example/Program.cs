@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -26,7 +27,14 @@ public static class Program
         while (!Host.quit && (line = input.ReadLine()) != null)
         {
             string[] words = line.Split('#')[0].Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length > 0) Command(words[0], words.Skip(1).ToArray());
+            try
+            {
+                if (words.Length > 0) Command(words[0], words.Skip(1).ToArray());
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine((e as System.Reflection.TargetInvocationException)?.InnerException.Message ?? "usage: " + line);
+            }
         }
     }
 
@@ -79,7 +87,7 @@ public static class Program
     }
 
     //How many lie on the field, and where
-    static string Field(string what, System.Collections.Generic.IEnumerable<GameObject> objects)
+    static string Field(string what, IEnumerable<GameObject> objects)
     {
         return what + " " + objects.Count() + ":" + string.Concat(objects.Select(g => " " + g.transform.position));
     }

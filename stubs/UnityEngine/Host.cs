@@ -142,7 +142,7 @@ namespace UnityEngine
         static void Guard(Action action)
         {
             try { action(); }
-            catch (TargetInvocationException e) { Console.WriteLine(e.InnerException); }
+            catch (Exception e) { Console.WriteLine((e as TargetInvocationException)?.InnerException ?? e); }
         }
 
         internal static void Run(MonoBehaviour owner, IEnumerator routine)
