@@ -70,12 +70,12 @@ public static class Program
     {
         GameObject[] live = Host.Live().ToArray();
         Console.WriteLine("scene " + Host.sceneIndex);
-        Console.WriteLine(string.Join(" | ", live.Select(g => g.GetComponent<Text>()).Where(t => t != null).Select(t => t.text)));
-        Console.WriteLine(string.Join(" | ", live.Select(g => g.GetComponent<Slider>()).Where(s => s != null).Select(s => s.name + " " + s.value + "/" + s.maxValue)));
+        Console.WriteLine(string.Join(" | ", Host.Components<Text>().Select(t => t.text)));
+        Console.WriteLine(string.Join(" | ", Host.Components<Slider>().Select(s => s.name + " " + s.value + "/" + s.maxValue)));
         Player player = UnityEngine.Object.FindObjectOfType<Player>();
         if (player != null && player.hotbar != null)
         {
-            Console.WriteLine("hotbar:" + string.Concat(player.hotbar.Select(i => (i.transform.position.ToString() == player.hotbarSelect.transform.position.ToString() ? " *" : " ") + Icon(i))));
+            Console.WriteLine("hotbar:" + string.Concat(player.hotbar.Select(i => (Vector3.Distance(i.transform.position, player.hotbarSelect.transform.position) < 0.001f ? " *" : " ") + Icon(i))));
             Transform slots = GameObject.FindGameObjectWithTag("Crafter").transform;
             Console.WriteLine("core slots:" + string.Concat(Enumerable.Range(0, 3).Select(i => " " + Icon(slots.GetChild(i).gameObject))));
             Console.WriteLine("player " + player.transform.position);

@@ -94,8 +94,10 @@ public static class Scenes
         crafter.gameOver = gameOver;
         for (int i = 0; i < 3; i++)
         {
-            Sprited("Slot " + (i + 1), "Untagged", i - 1, -1.5f).transform.SetParent(crafterObject.transform);
-            crafterObject.transform.GetChild(i).GetComponent<SpriteRenderer>().sprite = crafter.itemHolder;
+            GameObject slot = New("Slot " + (i + 1));
+            slot.transform.position = new Vector3(i - 1, -1.5f, 0);
+            slot.AddComponent<SpriteRenderer>().sprite = crafter.itemHolder;
+            slot.transform.SetParent(crafterObject.transform);
         }
         Score score = crafterObject.AddComponent<Score>();
         score.scoreText = New("Score Text").AddComponent<Text>();

@@ -38,7 +38,7 @@ static class Play
     }
 
     public static T Find<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>();
-    public static T[] All<T>() where T : Component => Host.Live().Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray();
+    public static T[] All<T>() where T : Component => Host.Components<T>().ToArray();
     public static GameObject Tagged(string tag) => GameObject.FindGameObjectWithTag(tag);
     public static int Count(string text, string part) => text.Split('\n').Count(line => line.Trim() == part);
 

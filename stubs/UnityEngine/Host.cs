@@ -27,6 +27,7 @@ namespace UnityEngine
         static HashSet<(int, int)> touching = new HashSet<(int, int)>();
 
         public static IEnumerable<GameObject> Live() => scene.Where(g => g.activeInHierarchy);
+        public static IEnumerable<T> Components<T>() => Live().SelectMany(g => g.components).OfType<T>();
 
         //Starts afresh with scene index
         public static void Load(int index)
@@ -63,7 +64,7 @@ namespace UnityEngine
         public static void Frame()
         {
             time += frame * Time.timeScale;
-            Each("Awake", b => !b.awoken, b => b.awoken = true);
+            Wake();
             Each("Start", b => !b.started, b => b.started = true);
             if (Time.timeScale > 0)
             {
@@ -96,8 +97,11 @@ namespace UnityEngine
         {
             sceneIndex = index;
             scenes[index]();
-            Each("Awake", b => !b.awoken, b => b.awoken = true);
+            Wake();
         }
+
+        //Awake for behaviours that became live since the last call
+        static void Wake() => Each("Awake", b => !b.awoken, b => b.awoken = true);
 
         static void Kill()
         {
@@ -117,7 +121,7 @@ namespace UnityEngine
 
         static void Each(string message, Func<MonoBehaviour, bool> pick = null, Action<MonoBehaviour> mark = null)
         {
-            foreach (MonoBehaviour b in Live().SelectMany(g => g.components).OfType<MonoBehaviour>().ToArray())
+            foreach (MonoBehaviour b in Components<MonoBehaviour>().ToArray())
             {
                 if (!Live(b) || (pick != null && !pick(b))) continue;
                 mark?.Invoke(b);
@@ -153,12 +157,12 @@ namespace UnityEngine
         //Moves bodies, then sends messages for boxes that begin to overlap
         static void Step()
         {
-            foreach (Rigidbody2D body in Live().SelectMany(g => g.components).OfType<Rigidbody2D>().ToArray())
+            foreach (Rigidbody2D body in Components<Rigidbody2D>().ToArray())
             {
                 body.position = body.target ?? body.position + body.velocity * Time.fixedDeltaTime;
                 body.target = null;
             }
-            BoxCollider2D[] boxes = Live().SelectMany(g => g.components).OfType<BoxCollider2D>().Where(b => b.enabled).ToArray();
+            BoxCollider2D[] boxes = Components<BoxCollider2D>().Where(b => b.enabled).ToArray();
             var now = new HashSet<(int, int)>();
             var began = new List<(BoxCollider2D, BoxCollider2D)>();
             for (int i = 0; i < boxes.Length; i++)

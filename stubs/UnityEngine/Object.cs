@@ -25,7 +25,7 @@ namespace UnityEngine
         public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation) => Host.Clone(original, position, rotation);
         public static void Destroy(GameObject obj) => Host.doomed.Add(obj);
         public static void DontDestroyOnLoad(GameObject target) => target.kept = true;
-        public static T FindObjectOfType<T>() where T : Component => Host.Live().SelectMany(g => g.components).OfType<T>().FirstOrDefault();
+        public static T FindObjectOfType<T>() where T : Component => Host.Components<T>().FirstOrDefault();
     }
 
     public class GameObject : Object
