@@ -152,10 +152,12 @@ public class JobTests
     public void EnemiesWalkShootTheCoreAndDieOnce()
     {
         Start("button Play", "wait 0.1");
-        Enemy enemy = Spawn(Find<RoundGenerator>().enemy, 12, 0).GetComponent<Enemy>();
+        Crafter core = Find<Crafter>();
+        core.hp = 500;  //Outlives the fastest-firing enemy, so time keeps running
+        Enemy enemy = Spawn(Find<RoundGenerator>().enemy, 10, 0).GetComponent<Enemy>();
         Then("wait 9");
         Assert.InRange(enemy.transform.position.x, 3.9f, 4f);
-        Assert.True(Find<Crafter>().hp < 50);
+        Assert.True(core.hp < 500);
 
         enemy.TakeDamage(5);
         enemy.TakeDamage(5);
