@@ -178,7 +178,7 @@ public class Crafter : MonoBehaviour
             //Add random factors
             if (UnityEngine.Random.Range(0f, 1f) <= weaponInstance.autoFireGene)
             {
-                weaponInstance.autoFire = false;
+                weaponInstance.autoFire = true;
             }
 
             if (UnityEngine.Random.Range(0f, 1f) <= weaponInstance.burstGene)

@@ -29,6 +29,7 @@ public class RoundGenerator : MonoBehaviour
 
     bool firstRound = true;
     bool rest = true;
+    bool spawning;
 
     GameObject player;
     GameObject crafter;
@@ -48,9 +49,9 @@ public class RoundGenerator : MonoBehaviour
             StartRest();
         }
 
-        // A round ends when no "Enemy"-tagged object remains; the rest flag prevents restarting
-        // rest every frame.
-        if (GameObject.FindGameObjectsWithTag("Enemy").Length < 1 && rest == false)
+        // A round ends when its last wave is out and no "Enemy"-tagged object remains; the rest flag
+        // prevents restarting rest every frame.
+        if (GameObject.FindGameObjectsWithTag("Enemy").Length < 1 && rest == false && spawning == false)
         {
             StartRest();
         }
@@ -155,6 +156,9 @@ public class RoundGenerator : MonoBehaviour
             {
                 Instantiate(spider, spawnPoints[Random.Range(0, spawnPoints.Length)].transform.position + new Vector3(Random.Range(-0.01f, 0.01f), Random.Range(-0.01f, 0.01f), 0), Quaternion.identity);
             }
+
+            //Waves are still to come until the third is out
+            spawning = j < 2;
 
             yield return new WaitForSeconds(spreadTime);
         }

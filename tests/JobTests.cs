@@ -260,6 +260,16 @@ public class JobTests
         Assert.Null(player.hotbar[0].GetComponent<SpriteRenderer>().sprite);
     }
 
+    [Fact]
+    public void ARoundGoesOnUntilItsLastWaveIsOut()
+    {
+        Start("button Play");
+        Find<RoundGenerator>().spreadTime = 1;
+        Then("wait 10.2");
+        Assert.Equal((2, 5), (All<Enemy>().Length, All<Spider>().Length));
+        Assert.DoesNotContain("Ambient Music", KillAll());
+    }
+
     static string KillAll()
     {
         foreach (Enemy enemy in All<Enemy>()) enemy.TakeDamage(100);

@@ -38,11 +38,16 @@ public class RuleTests
     [Fact]
     public void CraftingFromTwoGunsAverages()
     {
-        OnTheCore(0.2f, 0.4f);
+        foreach (Ranged gun in OnTheCore(0.2f, 0.4f)) (gun.autoFireGene, gun.burstGene) = (1, 0);
         Then("press e", "wait 0.1");
         Ranged crafted = At(0, -2);
-        Assert.Equal((0.3f, 3, 3), (crafted.shootDelay, crafted.burstAmount, crafted.dpp));
-        Assert.False(crafted.burst && crafted.autoFire);
+        Assert.Equal((0.3f, 3, 3, true), (crafted.shootDelay, crafted.burstAmount, crafted.dpp, crafted.autoFire));
+
+        //A sure burst gene wins over auto-fire
+        crafted.transform.position = new Vector3(5, 5, 0);
+        foreach (Ranged gun in new[] { Gun(0, 0), Gun(0, 0) }) gun.burstGene = 1;
+        Then("wait 0.1", "press e", "wait 0.1");
+        Assert.Equal((true, false), (At(0, -2).burst, At(0, -2).autoFire));
     }
 
     [Fact]
