@@ -104,21 +104,21 @@ public class Enemy : MonoBehaviour
         {
             if (Vector2.Distance(transform.position, crafter.transform.position) < attackRange)
             {
-                StartCoroutine(Shooting());
+                StartCoroutine(ShootingCrafter());
             }
             else if (Vector2.Distance(transform.position, player.transform.position) < attackRange)
             {
-                StartCoroutine(Shooting1());
+                StartCoroutine(ShootingPlayer());
             }
 
             // The cooldown starts whether or not anything was in range, so targets are checked
             // only once per shootDelay.
             shotReady = false;
 
-            StartCoroutine(Shooting2());
+            StartCoroutine(Reload());
         }
     }
-    IEnumerator Shooting()
+    IEnumerator ShootingCrafter()
     {
         //Shoot 
         Shoot();
@@ -126,7 +126,7 @@ public class Enemy : MonoBehaviour
         yield return new WaitForSeconds(shootDelay);
     }
 
-    IEnumerator Shooting1()
+    IEnumerator ShootingPlayer()
     {
         //Shoot 
         Shoot();
@@ -134,7 +134,7 @@ public class Enemy : MonoBehaviour
         yield return new WaitForSeconds(shootDelay);
     }
 
-    IEnumerator Shooting2()
+    IEnumerator Reload()
     {
         yield return new WaitForSeconds(shootDelay);
 
