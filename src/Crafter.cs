@@ -331,7 +331,7 @@ public class Crafter : MonoBehaviour
         gameObject.GetComponent<Score>().scoreVal += 10;
     }
 
-    private void AddScore1()
+    private void AddEnemyScore()
     {
         //Getting score script of gameobject that this script is attached
         gameObject.GetComponent<Score>().scoreVal += 50;

@@ -232,7 +232,7 @@ public class Enemy : MonoBehaviour
             weaponInstance.GetComponent<SpriteRenderer>().color = new Color(Random.value, Random.value, Random.value, 1f);
 
             //Get score
-            crafter.SendMessage("AddScore1", SendMessageOptions.DontRequireReceiver);
+            crafter.SendMessage("AddEnemyScore", SendMessageOptions.DontRequireReceiver);
 
             //Subtract enemies
             crafter.SendMessage("EnemySubtract", SendMessageOptions.DontRequireReceiver);
