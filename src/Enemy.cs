@@ -183,13 +183,9 @@ public class Enemy : MonoBehaviour
 
     float DirectToObject(GameObject gObject)
     {
-        float direction;
-
         // The angle points from the target toward this enemy, so the projectile prefab must travel
         // along its negative facing.
-        direction = Mathf.Atan2(transform.position.y - gObject.transform.position.y, transform.position.x - gObject.transform.position.x) * Mathf.Rad2Deg;
-
-        return direction;
+        return Mathf.Atan2(transform.position.y - gObject.transform.position.y, transform.position.x - gObject.transform.position.x) * Mathf.Rad2Deg;
     }
 
     IEnumerator Burst()

@@ -97,7 +97,6 @@ public class Ranged : MonoBehaviour
 
     float DirectToMouse()
     {
-        var cam = Camera.main;
         Vector2 mousePos = cam.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y));
 
         // Atan2 of player minus mouse points away from the cursor, which is why projectiles fly
