@@ -181,7 +181,7 @@ public class Player : MonoBehaviour
             hotbarSelect.transform.position = hotbar[currentSelect].transform.position;
         }
 
-        for (int i = 0; i < 6; i++ )
+        for (int i = 0; i < hotbar.Length; i++ )
         {
             // Only the selected weapon is active; all others stay inactive so their Update does
             // not fire.
@@ -202,7 +202,7 @@ public class Player : MonoBehaviour
     /// </summary>
     void activeCheck()
     {
-        for(int i = 0; i < 6; i++)
+        for(int i = 0; i < hotbar.Length; i++)
         {
             if(hotbarItem[i] == null)
             {
